@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using IniParser;
+using IniParser.Model;
 using SharpDX.DirectInput;
 using System.Threading;
 using System.Net;
@@ -39,6 +40,17 @@ internal static class AppState
     public static string PreviousInstanceGuid = string.Empty;
     public static bool ButtonPressed;
     public static bool isReadyToSend = true;
+}
+
+/// <summary>
+/// bcUDP is the [general] "ip address" read by the form. The polling thread owns the client and the
+/// endpoint each command is sent to.
+/// </summary>
+internal static class NetworkState
+{
+    public static IPAddress bcUDP;
+    public static UdpClient clientUDP;
+    public static IPEndPoint ep;
 }
 
 internal static class Program
