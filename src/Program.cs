@@ -39,7 +39,7 @@ internal static class AppState
     public static string PreviousObjectName = string.Empty;
     public static string PreviousInstanceGuid = string.Empty;
     public static bool ButtonPressed;
-    public static bool isReadyToSend = true;
+    public static Dictionary<string, bool> isReadyToSend = new Dictionary<string, bool>();
 }
 
 /// <summary>
@@ -208,7 +208,10 @@ public sealed class MainForm : Form
         {
             list_actions.Items.Add(b.KeyName);
         }
-        this.list_actions.SelectedIndex = 0;
+        if (list_actions.Items.Count > 0)
+        {
+            this.list_actions.SelectedIndex = 0;
+        }
     }
 
     private void list_actions_Event(object sender, EventArgs e)
@@ -251,7 +254,7 @@ public sealed class MainForm : Form
         textBox3.Text = string.Empty;
         // The value under [output] for this command has the form "Product(Guid)". That same string
         // names the device section holding "button=port,command".
-        if (ConfigStore.Ini[list_buttons.SelectedItem.ToString()][list_actions.SelectedItem.ToString()] != string.Empty)
+        if (list_actions.SelectedItem != null && ConfigStore.Ini[list_buttons.SelectedItem.ToString()][list_actions.SelectedItem.ToString()] != string.Empty)
         {
             string[] NameAndProduct = new string[2];
             string b_instance = ConfigStore.Ini[list_buttons.SelectedItem.ToString()][list_actions.SelectedItem.ToString()];
@@ -302,9 +305,9 @@ public sealed class MainForm : Form
                 Application.DoEvents();
                 Thread.Sleep(1000);
             }
-            // Greater than zero only when a press arrived before the countdown ran out. On timeout
-            // nothing is written.
-            if (counter > 0)
+            // Set only when a press arrived before the countdown ran out. On timeout nothing is
+            // written.
+            if (AppState.ButtonPressed)
             {
                 textBox2.Text = AppState.LastProductName;
                 textBox_Keystroke.Text = AppState.LastInstanceGuid;

@@ -29,22 +29,23 @@ public sealed class UdpJoystickSender
     /// Start sending a UDP message to the destination specified
     /// in the configuration file.
     /// </summary>
-    private void SendUdpMessage(int port, string toSend)
+    private void SendUdpMessage(int port, string toSend, string button)
     {
-        // The flag flips on each call, so only every other qualifying event is sent. Buffered data
-        // reports both the press and the release of a button, so this sends once per pair. The
-        // flag is shared by all buttons and devices.
-        if (AppState.isReadyToSend == true)
+        // The button's flag flips on each of its calls, so only every other qualifying event is
+        // sent. Buffered data reports both the press and the release of a button, so this sends
+        // once per pair. Each button of each device has its own flag.
+        bool isReady;
+        if (!AppState.isReadyToSend.TryGetValue(button, out isReady) || isReady)
         {
             // The terminator is appended as "\n\r", in that order, before ASCII encoding.
             toSend += "\n\r";
             var sendMessage = Encoding.ASCII.GetBytes(toSend);
             NetworkState.ep = new System.Net.IPEndPoint(NetworkState.bcUDP, Convert.ToInt32(port));
             NetworkState.clientUDP.Send(sendMessage, sendMessage.Length, NetworkState.ep);
-            AppState.isReadyToSend = false;
+            AppState.isReadyToSend[button] = false;
             return;
         }
-        AppState.isReadyToSend = true;
+        AppState.isReadyToSend[button] = true;
     }
 
     private void UdpSend()
@@ -118,7 +119,7 @@ public sealed class UdpJoystickSender
                                 // parsed.
                                 if (cName != string.Empty && cName != null && port != 0)
                                 {
-                                    SendUdpMessage(port, cName);
+                                    SendUdpMessage(port, cName, cProduct + "," + butid);
                                 }
                             }
                         }
@@ -141,7 +142,11 @@ public sealed class UdpJoystickSender
     /// </summary>
     public static void Start()
     {
-        // Each call replaces the instance, and with it the thread Shutdown will stop.
+        // A running worker is kept, so Shutdown always reaches the one thread that polls.
+        if (_instance != null && _instance.IsRunning())
+        {
+            return;
+        }
         _instance = new UdpJoystickSender();
         _instance.StartWorker();
     }

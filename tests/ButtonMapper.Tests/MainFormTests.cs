@@ -40,7 +40,7 @@ internal sealed class Session : IDisposable
             "device;Gamepad;" + PadGuid + ";DirectInput Pad\ndevice;Joystick;" + StickGuid + ";Stick\n");
         JoystickRegistry.DeviceCount = 0;
         JoystickRegistry.Mode = "Manual";
-        AppState.isReadyToSend = true;
+        AppState.isReadyToSend.Clear();
         Form = new MainForm();
         Form.CommandLineArgs = new[] { "ButtonMapper.exe" }.Concat(args).ToArray();
         Form.Show();
@@ -218,6 +218,8 @@ public class MainFormTests
         object sender = typeof(UdpJoystickSender).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         Thread thread = (Thread)typeof(UdpJoystickSender).GetField("_thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sender);
         Assert.True(thread.IsAlive);
+        // A second Start keeps the running thread, so closing still stops it.
+        UdpJoystickSender.Start();
         s.Dispose();
         Assert.True(thread.Join(2000));
     }
