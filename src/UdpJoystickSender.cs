@@ -40,7 +40,7 @@ public sealed class UdpJoystickSender
             // The terminator is appended as "\n\r", in that order, before ASCII encoding.
             toSend += "\n\r";
             var sendMessage = Encoding.ASCII.GetBytes(toSend);
-            NetworkState.ep = new System.Net.IPEndPoint(NetworkState.bcUDP, Convert.ToInt32(port));
+            NetworkState.ep = new IPEndPoint(NetworkState.bcUDP, port);
             NetworkState.clientUDP.Send(sendMessage, sendMessage.Length, NetworkState.ep);
             AppState.isReadyToSend[button] = false;
             return;
@@ -51,13 +51,13 @@ public sealed class UdpJoystickSender
     private void UdpSend()
     {
         string butid;
-        string savdata, cName, cProduct;
+        string productName, command, instanceGuid;
 
-        int b_counter = 0;
+        int offsetLength = 0;
 
-        savdata = String.Empty;
+        productName = String.Empty;
 
-        cProduct = String.Empty;
+        instanceGuid = String.Empty;
 
         NetworkState.clientUDP = new UdpClient();
 
@@ -71,27 +71,25 @@ public sealed class UdpJoystickSender
                     JoystickOffset jOffset = state.Offset;
                     // Offsets look like "Buttons12". The length test guards Substring(0, 7), and
                     // the remainder "12" becomes the key used in the device section.
-                    b_counter = jOffset.ToString().Length;
-                    if (b_counter >= 7)
+                    offsetLength = jOffset.ToString().Length;
+                    if (offsetLength >= 7)
                     {
-                        jOffset = state.Offset;
                         if (jOffset.ToString().Substring(0, 7) == "Buttons")
                         {
 
-                            savdata = JoystickRegistry.Joysticks[i].Information.ProductName;
+                            productName = JoystickRegistry.Joysticks[i].Information.ProductName;
                             // Manual and Auto both take the name from this stripped value, so the
                             // section names written at binding time match those looked up here.
-                            savdata = savdata.Replace("DirectInput ", string.Empty);
-                            jOffset = state.Offset;
-                            butid = jOffset.ToString().Substring(7, b_counter - 7);
-                            cProduct = JoystickRegistry.Joysticks[i].Information.InstanceGuid.ToString();
+                            productName = productName.Replace("DirectInput ", string.Empty);
+                            butid = jOffset.ToString().Substring(7, offsetLength - 7);
+                            instanceGuid = JoystickRegistry.Joysticks[i].Information.InstanceGuid.ToString();
 
                             AppState.PreviousProductName = AppState.LastProductName;
                             AppState.PreviousObjectName = AppState.LastObjectName;
                             AppState.PreviousInstanceGuid = AppState.LastInstanceGuid;
-                            AppState.LastProductName = savdata;
+                            AppState.LastProductName = productName;
                             AppState.LastObjectName = butid;
-                            AppState.LastInstanceGuid = cProduct;
+                            AppState.LastInstanceGuid = instanceGuid;
                             if (JoystickRegistry.Mode == "Manual")
                             {
                                 // Picked up by the countdown loop in pressButton on the UI thread.
@@ -99,27 +97,27 @@ public sealed class UdpJoystickSender
                             }
                             else if (JoystickRegistry.Mode == "Auto")
                             {
-                                cName = null;
+                                command = null;
                                 int port = 0;
 
-                                if (ConfigStore.Ini.Sections.ContainsSection(savdata + @"(" + cProduct))
+                                if (ConfigStore.Ini.Sections.ContainsSection(productName + @"(" + instanceGuid))
                                 {
-                                    cName = ConfigStore.Ini[savdata + @"(" + cProduct][butid];
-                                    if (cName != null && cName != string.Empty)
+                                    command = ConfigStore.Ini[productName + @"(" + instanceGuid][butid];
+                                    if (command != null && command != string.Empty)
                                     {
-                                        string[] portAndCommand = cName.Split(',');
+                                        string[] portAndCommand = command.Split(',');
                                         // Port comes first in the value. It is taken from the
                                         // [outputs] entry when the binding was recorded.
                                         port = Int32.Parse(portAndCommand[0]);
-                                        cName = portAndCommand[1];
+                                        command = portAndCommand[1];
                                     }
 
                                 }
                                 // Sends only when the section and key exist and a nonzero port was
                                 // parsed.
-                                if (cName != string.Empty && cName != null && port != 0)
+                                if (command != string.Empty && command != null && port != 0)
                                 {
-                                    SendUdpMessage(port, cName, cProduct + "," + butid);
+                                    SendUdpMessage(port, command, instanceGuid + "," + butid);
                                 }
                             }
                         }
