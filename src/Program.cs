@@ -69,17 +69,17 @@ public sealed class MainForm : Form
     private System.ComponentModel.IContainer components;
     private System.Windows.Forms.Button button_press_start;
     private System.Windows.Forms.Button button_press_stop;
-    private System.Windows.Forms.ListBox list_buttons;
+    private System.Windows.Forms.ListBox list_outputs;
     private System.Windows.Forms.ListBox list_actions;
     private System.Windows.Forms.GroupBox groupBox1;
     private System.Windows.Forms.Button button_save;
-    private System.Windows.Forms.TextBox textBox3;
-    private System.Windows.Forms.TextBox textBox2;
-    private System.Windows.Forms.Label label_button_2;
-    private System.Windows.Forms.Label label_button_1;
-    private System.Windows.Forms.Label label_left_to_right_1;
-    private System.Windows.Forms.Label label_left_to_right_2;
-    private System.Windows.Forms.Label label_left_to_right_3;
+    private System.Windows.Forms.TextBox textBox_Button;
+    private System.Windows.Forms.TextBox textBox_Device;
+    private System.Windows.Forms.Label label_button;
+    private System.Windows.Forms.Label label_device;
+    private System.Windows.Forms.Label label_step_1;
+    private System.Windows.Forms.Label label_step_2;
+    private System.Windows.Forms.Label label_step_3;
     private System.Windows.Forms.Label label2;
     private System.Windows.Forms.Label label3;
     private System.Windows.Forms.StatusStrip statusBarHostProg;
@@ -87,19 +87,19 @@ public sealed class MainForm : Form
     private System.Windows.Forms.ToolStripStatusLabel stripDetectedProg;
     private System.Windows.Forms.ToolStripStatusLabel stripDevCount;
     private System.Windows.Forms.Label label_press_button;
-    private System.Windows.Forms.TextBox textBox_Keystroke;
+    private System.Windows.Forms.TextBox textBox_DeviceGuid;
 
     public String[] CommandLineArgs = System.Environment.GetCommandLineArgs();
 
     public MainForm()
     {
         InitializeComponent();
-        init_jsettings();
+        init_settings();
         DX_Input();
         stripDevCount.Text = "Devices:" + JoystickRegistry.DeviceCount.ToString();
     }
 
-    private void init_jsettings()
+    private void init_settings()
     {
         // Loaded first because DX_Input and the Load handler both read Ini, ControlKeys and
         // CurrentKeys.
@@ -107,7 +107,7 @@ public sealed class MainForm : Form
         NetworkState.bcUDP = IPAddress.Parse(ConfigStore.Ini["general"]["ip address"]);
         ConfigStore.ControlKeys = ConfigStore.Ini["outputs"];
         // Commands start from the section named by the first key under [outputs], matching
-        // list_buttons' initial selection.
+        // list_outputs' initial selection.
         KeyData firstoutput = ConfigStore.ControlKeys.First<KeyData>();
         ConfigStore.CurrentKeys = ConfigStore.Ini[firstoutput.KeyName];
     }
@@ -175,12 +175,12 @@ public sealed class MainForm : Form
     }
 
     /// <summary>
-    /// Bound to Load. Setting SelectedIndex in init_buttons raises the change handlers, which fill
+    /// Bound to Load. Setting SelectedIndex in init_outputs raises the change handlers, which fill
     /// list_actions and the Binding box.
     /// </summary>
-    private void btnUpdate_Click(object sender, EventArgs e)
+    private void MainForm_Load(object sender, EventArgs e)
     {
-        init_buttons();
+        init_outputs();
 
         UdpJoystickSender.Start();
         // Any command-line argument at all starts directly in Auto mode.
@@ -190,20 +190,20 @@ public sealed class MainForm : Form
         }
     }
 
-    private void init_buttons()
+    private void init_outputs()
     {
-        list_buttons.Items.Clear();
+        list_outputs.Items.Clear();
         foreach (KeyData a in ConfigStore.ControlKeys)
         {
-            list_buttons.Items.Add(a.KeyName);
+            list_outputs.Items.Add(a.KeyName);
         }
-        this.list_buttons.SelectedIndex = 0;
+        this.list_outputs.SelectedIndex = 0;
     }
 
-    private void init_actions(string inst)
+    private void init_actions(string output)
     {
         list_actions.Items.Clear();
-        ConfigStore.CurrentKeys = ConfigStore.Ini[inst];
+        ConfigStore.CurrentKeys = ConfigStore.Ini[output];
         foreach (KeyData b in ConfigStore.CurrentKeys)
         {
             list_actions.Items.Add(b.KeyName);
@@ -216,7 +216,7 @@ public sealed class MainForm : Form
 
     private void list_actions_Event(object sender, EventArgs e)
     {
-        init_actions(list_buttons.SelectedItem.ToString());
+        init_actions(list_outputs.SelectedItem.ToString());
     }
 
     private void button_press_mode_Auto(object sender, EventArgs e)
@@ -249,29 +249,29 @@ public sealed class MainForm : Form
 
     private void bind_selected_Event(object sender, EventArgs e)
     {
-        textBox2.Text = string.Empty;
-        this.textBox_Keystroke.Text = string.Empty;
-        textBox3.Text = string.Empty;
+        textBox_Device.Text = string.Empty;
+        this.textBox_DeviceGuid.Text = string.Empty;
+        textBox_Button.Text = string.Empty;
         // The value under [output] for this command has the form "Product(Guid)". That same string
         // names the device section holding "button=port,command".
-        if (list_actions.SelectedItem != null && ConfigStore.Ini[list_buttons.SelectedItem.ToString()][list_actions.SelectedItem.ToString()] != string.Empty)
+        if (list_actions.SelectedItem != null && ConfigStore.Ini[list_outputs.SelectedItem.ToString()][list_actions.SelectedItem.ToString()] != string.Empty)
         {
-            string[] NameAndProduct = new string[2];
-            string b_instance = ConfigStore.Ini[list_buttons.SelectedItem.ToString()][list_actions.SelectedItem.ToString()];
-            NameAndProduct = b_instance.Split('(');
-            textBox2.Text = NameAndProduct[0];
-            this.textBox_Keystroke.Text = NameAndProduct[1];
-            foreach (KeyData kb1 in ConfigStore.Ini[b_instance])
+            string[] parts = new string[2];
+            string deviceSection = ConfigStore.Ini[list_outputs.SelectedItem.ToString()][list_actions.SelectedItem.ToString()];
+            parts = deviceSection.Split('(');
+            textBox_Device.Text = parts[0];
+            this.textBox_DeviceGuid.Text = parts[1];
+            foreach (KeyData kb1 in ConfigStore.Ini[deviceSection])
             {
                 if (kb1.Value != string.Empty)
                 {
-                    NameAndProduct = kb1.Value.Split(',');
+                    parts = kb1.Value.Split(',');
 
                     // Only the text before '@' in the command part is compared, so "Jump@x"
                     // matches the command "Jump".
-                    if (NameAndProduct[1].Split('@')[0] == list_actions.SelectedItem.ToString())
+                    if (parts[1].Split('@')[0] == list_actions.SelectedItem.ToString())
                     {
-                        textBox3.Text = kb1.KeyName;
+                        textBox_Button.Text = kb1.KeyName;
                     }
                 }
             }
@@ -309,16 +309,16 @@ public sealed class MainForm : Form
             // written.
             if (AppState.ButtonPressed)
             {
-                textBox2.Text = AppState.LastProductName;
-                textBox_Keystroke.Text = AppState.LastInstanceGuid;
+                textBox_Device.Text = AppState.LastProductName;
+                textBox_DeviceGuid.Text = AppState.LastInstanceGuid;
                 // Two rows are written. [output] command=Product(Guid), then [Product(Guid)]
                 // button=port,command. For example, output port 5000, command Jump and "Buttons3"
                 // on Pad give [Pad(guid)] 3=5000,Jump.
-                IniWriter.addrow(this.list_buttons.SelectedItem.ToString(), list_actions.SelectedItem.ToString(), textBox2.Text + "(" + textBox_Keystroke.Text);
+                IniWriter.addrow(this.list_outputs.SelectedItem.ToString(), list_actions.SelectedItem.ToString(), textBox_Device.Text + "(" + textBox_DeviceGuid.Text);
                 string last_b = string.Empty;
                 last_b = list_actions.SelectedItem.ToString();
-                textBox3.Text = AppState.LastObjectName;
-                IniWriter.addrow(textBox2.Text + "(" + textBox_Keystroke.Text, AppState.LastObjectName, ConfigStore.Ini["outputs"][list_buttons.SelectedItem.ToString()] + "," + last_b);
+                textBox_Button.Text = AppState.LastObjectName;
+                IniWriter.addrow(textBox_Device.Text + "(" + textBox_DeviceGuid.Text, AppState.LastObjectName, ConfigStore.Ini["outputs"][list_outputs.SelectedItem.ToString()] + "," + last_b);
                 // Reloads the file so later lookups see both new rows.
                 ini_specific_file_read();
             }
@@ -333,15 +333,15 @@ public sealed class MainForm : Form
     /// </summary>
     private void saveInfo()
     {
-        IniWriter.addrow(list_buttons.SelectedItem.ToString(), list_actions.SelectedItem.ToString(), string.Empty);
-        if (textBox3.Text != string.Empty)
+        IniWriter.addrow(list_outputs.SelectedItem.ToString(), list_actions.SelectedItem.ToString(), string.Empty);
+        if (textBox_Button.Text != string.Empty)
         {
-            IniWriter.addrow(textBox2.Text + "(" + textBox_Keystroke.Text, textBox3.Text, string.Empty);
-            textBox3.Text = string.Empty;
+            IniWriter.addrow(textBox_Device.Text + "(" + textBox_DeviceGuid.Text, textBox_Button.Text, string.Empty);
+            textBox_Button.Text = string.Empty;
         }
 
-        textBox2.Text = string.Empty;
-        textBox_Keystroke.Text = string.Empty;
+        textBox_Device.Text = string.Empty;
+        textBox_DeviceGuid.Text = string.Empty;
         ini_specific_file_read();
     }
 
@@ -369,18 +369,18 @@ public sealed class MainForm : Form
         System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainForm));
         this.button_press_start = new System.Windows.Forms.Button();
         this.button_press_stop = new System.Windows.Forms.Button();
-        this.list_buttons = new System.Windows.Forms.ListBox();
+        this.list_outputs = new System.Windows.Forms.ListBox();
         this.list_actions = new System.Windows.Forms.ListBox();
         this.groupBox1 = new System.Windows.Forms.GroupBox();
-        this.textBox_Keystroke = new System.Windows.Forms.TextBox();
+        this.textBox_DeviceGuid = new System.Windows.Forms.TextBox();
         this.button_save = new System.Windows.Forms.Button();
-        this.textBox3 = new System.Windows.Forms.TextBox();
-        this.textBox2 = new System.Windows.Forms.TextBox();
-        this.label_button_2 = new System.Windows.Forms.Label();
-        this.label_button_1 = new System.Windows.Forms.Label();
-        this.label_left_to_right_1 = new System.Windows.Forms.Label();
-        this.label_left_to_right_2 = new System.Windows.Forms.Label();
-        this.label_left_to_right_3 = new System.Windows.Forms.Label();
+        this.textBox_Button = new System.Windows.Forms.TextBox();
+        this.textBox_Device = new System.Windows.Forms.TextBox();
+        this.label_button = new System.Windows.Forms.Label();
+        this.label_device = new System.Windows.Forms.Label();
+        this.label_step_1 = new System.Windows.Forms.Label();
+        this.label_step_2 = new System.Windows.Forms.Label();
+        this.label_step_3 = new System.Windows.Forms.Label();
         this.label2 = new System.Windows.Forms.Label();
         this.label3 = new System.Windows.Forms.Label();
         this.statusBarHostProg = new System.Windows.Forms.StatusStrip();
@@ -417,14 +417,14 @@ public sealed class MainForm : Form
         this.button_press_stop.UseVisualStyleBackColor = true;
         this.button_press_stop.Click += new System.EventHandler(this.button_press_mode_Manual);
         // 
-        // list_buttons
+        // list_outputs
         // 
-        this.list_buttons.FormattingEnabled = true;
-        this.list_buttons.Location = new System.Drawing.Point(12, 99);
-        this.list_buttons.Name = "list_buttons";
-        this.list_buttons.Size = new System.Drawing.Size(187, 238);
-        this.list_buttons.TabIndex = 2;
-        this.list_buttons.SelectedIndexChanged += new System.EventHandler(this.list_actions_Event);
+        this.list_outputs.FormattingEnabled = true;
+        this.list_outputs.Location = new System.Drawing.Point(12, 99);
+        this.list_outputs.Name = "list_outputs";
+        this.list_outputs.Size = new System.Drawing.Size(187, 238);
+        this.list_outputs.TabIndex = 2;
+        this.list_outputs.SelectedIndexChanged += new System.EventHandler(this.list_actions_Event);
         // 
         // list_actions
         // 
@@ -438,12 +438,12 @@ public sealed class MainForm : Form
         // 
         // groupBox1
         // 
-        this.groupBox1.Controls.Add(this.textBox_Keystroke);
+        this.groupBox1.Controls.Add(this.textBox_DeviceGuid);
         this.groupBox1.Controls.Add(this.button_save);
-        this.groupBox1.Controls.Add(this.textBox3);
-        this.groupBox1.Controls.Add(this.textBox2);
-        this.groupBox1.Controls.Add(this.label_button_2);
-        this.groupBox1.Controls.Add(this.label_button_1);
+        this.groupBox1.Controls.Add(this.textBox_Button);
+        this.groupBox1.Controls.Add(this.textBox_Device);
+        this.groupBox1.Controls.Add(this.label_button);
+        this.groupBox1.Controls.Add(this.label_device);
         this.groupBox1.Location = new System.Drawing.Point(12, 425);
         this.groupBox1.Name = "groupBox1";
         this.groupBox1.Size = new System.Drawing.Size(402, 163);
@@ -451,15 +451,15 @@ public sealed class MainForm : Form
         this.groupBox1.TabStop = false;
         this.groupBox1.Text = "Binding";
         // 
-        // textBox_Keystroke
+        // textBox_DeviceGuid
         // 
-        this.textBox_Keystroke.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-        this.textBox_Keystroke.ForeColor = System.Drawing.Color.Green;
-        this.textBox_Keystroke.Location = new System.Drawing.Point(10, 64);
-        this.textBox_Keystroke.Name = "textBox_Keystroke";
-        this.textBox_Keystroke.ReadOnly = true;
-        this.textBox_Keystroke.Size = new System.Drawing.Size(298, 20);
-        this.textBox_Keystroke.TabIndex = 5;
+        this.textBox_DeviceGuid.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        this.textBox_DeviceGuid.ForeColor = System.Drawing.Color.Green;
+        this.textBox_DeviceGuid.Location = new System.Drawing.Point(10, 64);
+        this.textBox_DeviceGuid.Name = "textBox_DeviceGuid";
+        this.textBox_DeviceGuid.ReadOnly = true;
+        this.textBox_DeviceGuid.Size = new System.Drawing.Size(298, 20);
+        this.textBox_DeviceGuid.TabIndex = 5;
         // 
         // button_save
         // 
@@ -473,70 +473,70 @@ public sealed class MainForm : Form
         this.button_save.UseVisualStyleBackColor = true;
         this.button_save.Click += new System.EventHandler(this.saveInfoEvent);
         // 
-        // textBox3
+        // textBox_Button
         // 
-        this.textBox3.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-        this.textBox3.ForeColor = System.Drawing.Color.Green;
-        this.textBox3.Location = new System.Drawing.Point(10, 118);
-        this.textBox3.Name = "textBox3";
-        this.textBox3.ReadOnly = true;
-        this.textBox3.Size = new System.Drawing.Size(41, 20);
-        this.textBox3.TabIndex = 3;
+        this.textBox_Button.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        this.textBox_Button.ForeColor = System.Drawing.Color.Green;
+        this.textBox_Button.Location = new System.Drawing.Point(10, 118);
+        this.textBox_Button.Name = "textBox_Button";
+        this.textBox_Button.ReadOnly = true;
+        this.textBox_Button.Size = new System.Drawing.Size(41, 20);
+        this.textBox_Button.TabIndex = 3;
         // 
-        // textBox2
+        // textBox_Device
         // 
-        this.textBox2.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-        this.textBox2.ForeColor = System.Drawing.Color.Green;
-        this.textBox2.Location = new System.Drawing.Point(10, 38);
-        this.textBox2.Name = "textBox2";
-        this.textBox2.ReadOnly = true;
-        this.textBox2.Size = new System.Drawing.Size(298, 20);
-        this.textBox2.TabIndex = 2;
+        this.textBox_Device.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        this.textBox_Device.ForeColor = System.Drawing.Color.Green;
+        this.textBox_Device.Location = new System.Drawing.Point(10, 38);
+        this.textBox_Device.Name = "textBox_Device";
+        this.textBox_Device.ReadOnly = true;
+        this.textBox_Device.Size = new System.Drawing.Size(298, 20);
+        this.textBox_Device.TabIndex = 2;
         // 
-        // label_button_2
+        // label_button
         // 
-        this.label_button_2.AutoSize = true;
-        this.label_button_2.Location = new System.Drawing.Point(10, 102);
-        this.label_button_2.Name = "label_button_2";
-        this.label_button_2.Size = new System.Drawing.Size(38, 13);
-        this.label_button_2.TabIndex = 1;
-        this.label_button_2.Text = "Button";
+        this.label_button.AutoSize = true;
+        this.label_button.Location = new System.Drawing.Point(10, 102);
+        this.label_button.Name = "label_button";
+        this.label_button.Size = new System.Drawing.Size(38, 13);
+        this.label_button.TabIndex = 1;
+        this.label_button.Text = "Button";
         // 
-        // label_button_1
+        // label_device
         // 
-        this.label_button_1.AutoSize = true;
-        this.label_button_1.Location = new System.Drawing.Point(10, 22);
-        this.label_button_1.Name = "label_button_1";
-        this.label_button_1.Size = new System.Drawing.Size(41, 13);
-        this.label_button_1.TabIndex = 0;
-        this.label_button_1.Text = "Device";
+        this.label_device.AutoSize = true;
+        this.label_device.Location = new System.Drawing.Point(10, 22);
+        this.label_device.Name = "label_device";
+        this.label_device.Size = new System.Drawing.Size(41, 13);
+        this.label_device.TabIndex = 0;
+        this.label_device.Text = "Device";
         // 
-        // label_left_to_right_1
+        // label_step_1
         // 
-        this.label_left_to_right_1.AutoSize = true;
-        this.label_left_to_right_1.Location = new System.Drawing.Point(12, 347);
-        this.label_left_to_right_1.Name = "label_left_to_right_1";
-        this.label_left_to_right_1.Size = new System.Drawing.Size(101, 13);
-        this.label_left_to_right_1.TabIndex = 5;
-        this.label_left_to_right_1.Text = "1. Select an output";
+        this.label_step_1.AutoSize = true;
+        this.label_step_1.Location = new System.Drawing.Point(12, 347);
+        this.label_step_1.Name = "label_step_1";
+        this.label_step_1.Size = new System.Drawing.Size(101, 13);
+        this.label_step_1.TabIndex = 5;
+        this.label_step_1.Text = "1. Select an output";
         // 
-        // label_left_to_right_2
+        // label_step_2
         // 
-        this.label_left_to_right_2.AutoSize = true;
-        this.label_left_to_right_2.Location = new System.Drawing.Point(12, 364);
-        this.label_left_to_right_2.Name = "label_left_to_right_2";
-        this.label_left_to_right_2.Size = new System.Drawing.Size(305, 13);
-        this.label_left_to_right_2.TabIndex = 6;
-        this.label_left_to_right_2.Text = "2. Double-click a command and press a joystick button";
+        this.label_step_2.AutoSize = true;
+        this.label_step_2.Location = new System.Drawing.Point(12, 364);
+        this.label_step_2.Name = "label_step_2";
+        this.label_step_2.Size = new System.Drawing.Size(305, 13);
+        this.label_step_2.TabIndex = 6;
+        this.label_step_2.Text = "2. Double-click a command and press a joystick button";
         // 
-        // label_left_to_right_3
+        // label_step_3
         // 
-        this.label_left_to_right_3.AutoSize = true;
-        this.label_left_to_right_3.Location = new System.Drawing.Point(12, 381);
-        this.label_left_to_right_3.Name = "label_left_to_right_3";
-        this.label_left_to_right_3.Size = new System.Drawing.Size(131, 13);
-        this.label_left_to_right_3.TabIndex = 7;
-        this.label_left_to_right_3.Text = "3. Save to clear a binding";
+        this.label_step_3.AutoSize = true;
+        this.label_step_3.Location = new System.Drawing.Point(12, 381);
+        this.label_step_3.Name = "label_step_3";
+        this.label_step_3.Size = new System.Drawing.Size(131, 13);
+        this.label_step_3.TabIndex = 7;
+        this.label_step_3.Text = "3. Save to clear a binding";
         // 
         // label2
         // 
@@ -610,12 +610,12 @@ public sealed class MainForm : Form
         this.Controls.Add(this.statusBarHostProg);
         this.Controls.Add(this.label3);
         this.Controls.Add(this.label2);
-        this.Controls.Add(this.label_left_to_right_3);
-        this.Controls.Add(this.label_left_to_right_2);
-        this.Controls.Add(this.label_left_to_right_1);
+        this.Controls.Add(this.label_step_3);
+        this.Controls.Add(this.label_step_2);
+        this.Controls.Add(this.label_step_1);
         this.Controls.Add(this.groupBox1);
         this.Controls.Add(this.list_actions);
-        this.Controls.Add(this.list_buttons);
+        this.Controls.Add(this.list_outputs);
         this.Controls.Add(this.button_press_stop);
         this.Controls.Add(this.button_press_start);
         this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
@@ -625,7 +625,7 @@ public sealed class MainForm : Form
         this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
         this.Text = "Button Mapper";
         this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.close_event);
-        this.Load += new System.EventHandler(this.btnUpdate_Click);
+        this.Load += new System.EventHandler(this.MainForm_Load);
         this.groupBox1.ResumeLayout(false);
         this.groupBox1.PerformLayout();
         this.statusBarHostProg.ResumeLayout(false);

@@ -61,7 +61,7 @@ internal sealed class Session : IDisposable
     /// </summary>
     public string[] Binding()
     {
-        return new[] { Get<TextBox>("textBox2").Text, Get<TextBox>("textBox_Keystroke").Text, Get<TextBox>("textBox3").Text };
+        return new[] { Get<TextBox>("textBox_Device").Text, Get<TextBox>("textBox_DeviceGuid").Text, Get<TextBox>("textBox_Button").Text };
     }
 
     public void Call(string handler)
@@ -106,7 +106,7 @@ public class MainFormTests
     {
         using (Session s = new Session())
         {
-            Assert.Equal(new object[] { "Sim", "Lights" }, s.Items("list_buttons"));
+            Assert.Equal(new object[] { "Sim", "Lights" }, s.Items("list_outputs"));
             Assert.Equal(new object[] { "Jump", "Fire" }, s.Items("list_actions"));
             Assert.Equal("Devices:2", s.Get<ToolStripStatusLabel>("stripDevCount").Text);
         }
@@ -120,7 +120,7 @@ public class MainFormTests
             Assert.Equal(new[] { "Pad", Session.PadGuid, "3" }, s.Binding());
             s.Get<ListBox>("list_actions").SelectedIndex = 1;
             Assert.Equal(new[] { "", "", "" }, s.Binding());
-            s.Get<ListBox>("list_buttons").SelectedIndex = 1;
+            s.Get<ListBox>("list_outputs").SelectedIndex = 1;
             Assert.Equal(new object[] { "On", "Off" }, s.Items("list_actions"));
         }
     }
