@@ -252,13 +252,12 @@ public sealed class MainForm : Form
         textBox_Device.Text = string.Empty;
         this.textBox_DeviceGuid.Text = string.Empty;
         textBox_Button.Text = string.Empty;
-        // The value under [output] for this command has the form "Product(Guid)". That same string
-        // names the device section holding "button=port,command".
+        // The value under [output] for this command has the form "Product(Guid", with no closing
+        // parenthesis. That same string names the device section holding "button=port,command".
         if (list_actions.SelectedItem != null && ConfigStore.Ini[list_outputs.SelectedItem.ToString()][list_actions.SelectedItem.ToString()] != string.Empty)
         {
-            string[] parts = new string[2];
             string deviceSection = ConfigStore.Ini[list_outputs.SelectedItem.ToString()][list_actions.SelectedItem.ToString()];
-            parts = deviceSection.Split('(');
+            string[] parts = deviceSection.Split('(');
             textBox_Device.Text = parts[0];
             this.textBox_DeviceGuid.Text = parts[1];
             foreach (KeyData kb1 in ConfigStore.Ini[deviceSection])
@@ -311,14 +310,12 @@ public sealed class MainForm : Form
             {
                 textBox_Device.Text = AppState.LastProductName;
                 textBox_DeviceGuid.Text = AppState.LastInstanceGuid;
-                // Two rows are written. [output] command=Product(Guid), then [Product(Guid)]
+                // Two rows are written. [output] command=Product(Guid, then [Product(Guid]
                 // button=port,command. For example, output port 5000, command Jump and "Buttons3"
-                // on Pad give [Pad(guid)] 3=5000,Jump.
+                // on Pad give [Pad(guid] 3=5000,Jump.
                 IniWriter.addrow(this.list_outputs.SelectedItem.ToString(), list_actions.SelectedItem.ToString(), textBox_Device.Text + "(" + textBox_DeviceGuid.Text);
-                string last_b = string.Empty;
-                last_b = list_actions.SelectedItem.ToString();
                 textBox_Button.Text = AppState.LastObjectName;
-                IniWriter.addrow(textBox_Device.Text + "(" + textBox_DeviceGuid.Text, AppState.LastObjectName, ConfigStore.Ini["outputs"][list_outputs.SelectedItem.ToString()] + "," + last_b);
+                IniWriter.addrow(textBox_Device.Text + "(" + textBox_DeviceGuid.Text, AppState.LastObjectName, ConfigStore.Ini["outputs"][list_outputs.SelectedItem.ToString()] + "," + list_actions.SelectedItem.ToString());
                 // Reloads the file so later lookups see both new rows.
                 ini_specific_file_read();
             }
